@@ -1,0 +1,6 @@
+public enum CheckpointType
+{
+	START,		
+	FINISH,		
+	CHECKPOINT
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum Controls
+{
+	PROGRESSIVE,
+	ARROWS,
+	TILT
+}

@@ -217,9 +217,9 @@ public class LevelTests
 	[Fact]
 	public void L14_MainMenuShowsTheProgressMade()
 	{
-		string screen = Level("Training1").Run("enter finishLine", "tap mainMenuBtn");
-		Assert.Equal(new[] { "startBtn", "settingsBtn", "quitBtn" }, Shown(screen));
-		Assert.Contains("okLevels[1]", Shown(new Game().Run("tap startBtn", "tap careerTxt", "tap trainingBtn")));
+		Game game = Level("Training1");
+		Assert.Equal(new[] { "startBtn", "settingsBtn", "quitBtn" }, Shown(game.Run("enter finishLine", "tap mainMenuBtn")));
+		Assert.Contains("okLevels[1]", Shown(game.Run("tap startBtn", "tap careerTxt", "tap trainingBtn")));
 	}
 
 	[Fact]

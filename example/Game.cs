@@ -24,7 +24,8 @@ public class Game
 		float[] n = w.Skip(1).Select(s => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray();
 		KeyCode key = KeyCode.Escape;
 		bool isKey = w.Length > 1 && Enum.TryParse(w[1], out key) && Enum.IsDefined(key);
-		GUITexture texture = w.Length > 1 ? GameObject.Find(w[1])?.guiTexture : null;
+		GameObject named = w.Length > 1 ? GameObject.Find(w[1]) : null;
+		GUITexture texture = named?.guiTexture;
 		Transform bike = Bike();
 		switch (w.Length > 0 ? w[0] : "")
 		{
@@ -36,8 +37,8 @@ public class Game
 				Touch(new Vector2(n[0], n[1]), w.Length == 4 ? n[2] : 0); break;
 			case "tilt" when w.Length == 2 && !float.IsNaN(n[0]): Input.acceleration = new Vector3(0, n[0], 0); Step(); break;
 			case "wait" when w.Length == 2 && n[0] >= 0: for (int i = Frames(n[0]); i > 0; i--) Step(); break;
-			case "enter" when w.Length == 2 && bike != null && GameObject.Find(w[1])?.collider != null:
-				Collider trigger = GameObject.Find(w[1]).collider, wheel = bike.Find("tb_FrontWheel").collider;
+			case "enter" when w.Length == 2 && bike != null && named?.collider != null:
+				Collider trigger = named.collider, wheel = bike.Find("tb_FrontWheel").collider;
 				if (trigger.isTrigger)
 				{
 					trigger.gameObject.SendMessage("OnTriggerEnter", wheel);

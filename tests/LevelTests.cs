@@ -185,6 +185,10 @@ public class LevelTests
 		Assert.NotNull(Bike().Find("ragdoll"));
 
 		Assert.Contains("timer: 59.9s | Penalty: 3s", Level("Competition0").Run("enter startLine", "crash"));
+		// Before the start line the waiting text keeps one penalty line, and stands alone again with the new bike.
+		Game waiting = Level("Competition0");
+		Assert.Contains("timer: 60.0s | Penalty: 2s\n", waiting.Run("crash", "wait 1.5"));
+		Assert.Contains("timer: 60.0s\n", waiting.Run("wait 2"));
 	}
 
 	[Fact]

@@ -872,6 +872,7 @@ public class bikeController : MonoBehaviour
 				
 			float t = penaltyTime - timerCurrentTime ;
 				
+				timer.text = timer.text.Split('\n')[0] ;
 				if(Mathf.CeilToInt(t) != 0 ){
 					timer.text += timerDisplayed+ Mathf.CeilToInt(t).ToString()+"s" ;
 				}

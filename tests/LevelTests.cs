@@ -42,6 +42,9 @@ public class LevelTests
 		Assert.Contains("rear 0/0 on, front 0/0 on", game.Run("wait 0.02"));
 		Assert.Equal(0.0001f, Part("tb_FrontWheel").collider.material.staticFriction);
 		Assert.Contains("front 1000000/0", game.Run("hold brakeTexture 0.02"));
+		// Held through a crash, each control works on the new bike.
+		Assert.Contains("rear 1000000/0 on, front 1000000/0 on", game.Run("crash", "hold DownArrow 4"));
+		Assert.Contains("rear 1.174/1071.8 on, front 0/0 on", game.Run("hold UpArrow 0.1", "crash", "hold UpArrow 4"));
 	}
 
 	[Fact]
@@ -125,6 +128,7 @@ public class LevelTests
 		screen = Level("Training3", ("level0Training0", 1), ("level0Training2", 1)).Run("enter finishLine");
 		Assert.Contains("timer: The training is finished!", screen);
 		Assert.Contains("notificationArea: Next competition unlocked!", screen);
+		Assert.DoesNotContain("notificationArea", Level("Training2", ("level0Training0", 1), ("level0Training2", 1), ("level0Training3", 1)).Run("enter finishLine"));
 		screen = Level("Competition7", ("level0Competition1", 1), ("level0Competition2", 1), ("level0Competition3", 1), ("level0Competition4", 1), ("level0Competition5", 1)).Run("enter finishLine");
 		Assert.Contains("timer: The competition is finished!", screen);
 		Assert.Contains("notificationArea: Career Mode unlocked!", screen);

@@ -90,7 +90,7 @@ public class MenuTests
 	[Fact]
 	public void M7_DeletingProgressionKeepsTheSettings()
 	{
-		Game game = Start("tap settingsBtn", "tap musicTxt", "tap controlsTxt", "tap arcadePhysicsBtn");
+		Game game = Start("tap settingsBtn", "tap musicTxt", "tap controlsTxt", "tap arcadePhysicsBtn", "touch 789 235");
 		PlayerPrefs.SetInt("level0Training0", 1);
 		PlayerPrefs.SetInt("level0Competition0Medal", 1);
 		Assert.Equal(new[] { "areYouSureTxt", "yesBtn", "noBtn" }, Shown(game.Run("tap deleteProgressionBtn")));
@@ -101,6 +101,7 @@ public class MenuTests
 		Assert.Equal(0, PlayerPrefs.GetInt("level0Competition0Medal"));
 		Assert.Equal((0, 1, 2, 1), (PlayerPrefs.GetInt("Music", 1), PlayerPrefs.GetInt("Effects"), PlayerPrefs.GetInt("Controls"), PlayerPrefs.GetInt("Physics")));
 		Assert.Equal(1, PlayerPrefs.GetInt("level0Training"));
+		Assert.Equal(0.85f, PlayerPrefs.GetFloat("TiltSensitivity"), 2);
 	}
 
 	[Fact]

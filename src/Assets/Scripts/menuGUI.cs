@@ -282,6 +282,7 @@ public class menuGUI : MonoBehaviour {
 						if (isSoundEffectsEnabled) {
 										as_nextChapter.Play ();
 								}
+								PlayerPrefs.SetFloat("TiltSensitivity",tiltSensitivity);
 								menuMode = MenuMode.DeleteProgressionConfirmation;
 								HideSettingsMenu ();
 								DisplayConfirmationMenu ();
@@ -435,6 +436,7 @@ public class menuGUI : MonoBehaviour {
 						PlayerPrefs.SetInt ("level0" + LevelType.Training, 1);
 						PlayerPrefs.SetInt("Controls",controls);
 						PlayerPrefs.SetInt("Physics",physics);
+						PlayerPrefs.SetFloat("TiltSensitivity",tiltSensitivity);
 						PlayerPrefs.Save ();
 						HideConfirmationMenu ();
 						DisplaySettingsMenu ();

@@ -1059,6 +1059,8 @@ public class bikeController : MonoBehaviour
 		
 		respawnPosition = startBikeState.Position ;
 		isEatingEarth = false ;
+		motorState = motorStateEnum.free ;
+		isFrontMotorEnable = false ;
 		
 		pauseTexture.enabled = true ;
 		backToPreviousCheckPointTxt.enabled = true ;
@@ -1140,6 +1142,8 @@ public class bikeController : MonoBehaviour
 		isBronzeMedalFailedSoundPlayed = false;
 		isTimeOut = false;
 		isEatingEarth = false ;
+		motorState = motorStateEnum.free ;
+		isFrontMotorEnable = false ;
 		
 		notificationArea.text = string.Empty ;
 		notificationArea.enabled = false ;
@@ -1377,7 +1381,7 @@ public class bikeController : MonoBehaviour
 				}
 			}
 				
-			if(trainingLevelSucceed == 2)
+			if(trainingLevelSucceed == 2 && PlayerPrefs.GetInt(Application.loadedLevelName,0)==0)
 			{
 				
 				return "Next competition unlocked!";
@@ -1398,7 +1402,7 @@ public class bikeController : MonoBehaviour
 				}
 			}
 				
-			if(competitionLevelSucceed == 5)
+			if(competitionLevelSucceed == 5 && PlayerPrefs.GetInt(Application.loadedLevelName,0)==0)
 			{
 				
 				if(chapter == 4){

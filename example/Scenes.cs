@@ -49,16 +49,16 @@ public static class Scenes
 		Make("ground", Vector3.zero).AddComponent<Collider>();
 		Trigger("startLine", 3);
 		Trigger("checkpoint", 40);
-		chekpoint checkpoint = Make("checkpointObject", new Vector3(0, 0.5f, 80)).AddComponent<chekpoint>();
-		checkpoint.gameObject.AddComponent<Collider>().isTrigger = true;
-		checkpoint.checkpointType = CheckpointType.CHECKPOINT;
-		checkpoint.bikeControllerScriptObject = controller;
+		checkpoint checkpointScript = Make("checkpointObject", new Vector3(0, 0.5f, 80)).AddComponent<checkpoint>();
+		checkpointScript.gameObject.AddComponent<Collider>().isTrigger = true;
+		checkpointScript.checkpointType = CheckpointType.CHECKPOINT;
+		checkpointScript.bikeControllerScriptObject = controller;
 		Trigger("finishLine", 120);
 
 		GameObject crate = Make("crate", new Vector3(0, 0.5f, 20));
 		crate.AddComponent<Rigidbody>();
 		crate.AddComponent<Collider>();
-		crate.AddComponent<physicalObjectBe>().m_bikeController = controller;
+		crate.AddComponent<physicalObjectBehavior>().m_bikeController = controller;
 		Make("water", new Vector3(0, -1, 60)).AddComponent<waterBehavior>();
 		GameObject camera = Make("Main Camera", new Vector3(10, 2, 0), null, "MainCamera");
 		camera.AddComponent<Camera>();

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class chekpoint : MonoBehaviour {
+public class checkpoint : MonoBehaviour {
 	
 	public CheckpointType checkpointType;
 	public bikeController bikeControllerScriptObject;

@@ -142,7 +142,7 @@ public class bikeController : MonoBehaviour
 	private bool isEatingEarth ;
 	
 	//List of all the object that will have to be replaced when respawning
-	private List<physicalObjectBe> physicalObjects ;
+	private List<physicalObjectBehavior> physicalObjects ;
 	
 	
 	
@@ -409,7 +409,7 @@ public class bikeController : MonoBehaviour
 		}
 		
 		
-		physicalObjects = new List<physicalObjectBe>() ;
+		physicalObjects = new List<physicalObjectBehavior>() ;
 	}
 	
 	
@@ -1003,7 +1003,7 @@ public class bikeController : MonoBehaviour
 	
 	void RespawnBikeAndPilot(){
 		
-		foreach(physicalObjectBe po in physicalObjects){
+		foreach(physicalObjectBehavior po in physicalObjects){
 			po.ResetPositionAndOrientation();
 		}
 		
@@ -1152,7 +1152,7 @@ public class bikeController : MonoBehaviour
 		backToPreviousCheckPointTxt.enabled = true ;
 		
 		//Replace all mobile objects
-		foreach(physicalObjectBe po in physicalObjects){
+		foreach(physicalObjectBehavior po in physicalObjects){
 			po.ResetPositionAndOrientation();
 		}
 		
@@ -1474,7 +1474,7 @@ public class bikeController : MonoBehaviour
 	}
 	
 	//Receive events from physical objects when they are cloned
-	public void addPhysicalObject(physicalObjectBe _po){
+	public void addPhysicalObject(physicalObjectBehavior _po){
 		physicalObjects.Add(_po) ;
 	}
 	

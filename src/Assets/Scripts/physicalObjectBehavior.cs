@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class physicalObjectBe : MonoBehaviour {
+public class physicalObjectBehavior : MonoBehaviour {
 
 	Vector3 position;
 	Quaternion rotation;

@@ -109,10 +109,9 @@ public class menuGUI : MonoBehaviour {
 		backBtn.pixelInset = new Rect (Screen.width * .5f - margin, 0, margin * 3, (int)(margin * 1.5f));
 
 		// Chapter menus
-		float leftW = chapterTitles [0].pixelInset.y;
-		height = Mathf.Min ((int)((leftW - backBtn.pixelInset.height) * .35f), (int)(Screen.width * .095f));
-		spacing = height * 4;
 		float topH = chapterTitles [0].pixelInset.y;
+		height = Mathf.Min ((int)((topH - backBtn.pixelInset.height) * .35f), (int)(Screen.width * .095f));
+		spacing = height * 4;
 		initialSpace = (int)((topH - backBtn.pixelInset.height - 2 * height) / 2f);
 		margin = (Screen.width - 2*spacing) / 3;
 		y = (int)(backBtn.pixelInset.height + initialSpace + height);
@@ -131,38 +130,37 @@ public class menuGUI : MonoBehaviour {
 			height = Screen.width/10;
 		}
 		margin = (Screen.width - 6 * height) / 3;
-		topH = Screen.height;
 		initialSpace = (int)((topH - backBtn.pixelInset.height- (numY * height)) / (numY + 1));
 		int count = 0;
-		y = (int)(Screen.height - (++count) * (initialSpace+height));
+		y = Screen.height - (++count) * (initialSpace+height);
 		musicTxt.pixelInset = new Rect(margin,y,4*height,height);
 		Rect r = new Rect (2 * margin + 4 * height, y, height, height);
 		musicSpSi.pixelInset = r;
 		musicSp.pixelInset = r;
 
-		y = (int)(Screen.height - (++count) * (initialSpace+height));
+		y = Screen.height - (++count) * (initialSpace+height);
 		effectsTxt.pixelInset = new Rect(margin,y,4*height,height);
 		r = new Rect (2 * margin + 4 * height, y, height, height);
 		effectsSpSi.pixelInset = r;
 		effectsSp.pixelInset = r;
 
-		y = (int)(Screen.height - (++count) * (initialSpace+height));
+		y = Screen.height - (++count) * (initialSpace+height);
 		controlsTxt.pixelInset = new Rect(margin,y,4*height,height);
 		r = new Rect(2 * margin + 4 * height, y, 1.8f*height, 1.8f*height);
 		controlTilt.pixelInset = r;
 		controlArrows.pixelInset = r;
 		controlProgresive.pixelInset = r;
 
-		y = (int)(Screen.height - (++count) * (initialSpace+height));
+		y = Screen.height - (++count) * (initialSpace+height);
 		sensitivityTxt.pixelInset = new Rect (margin,y,4*height,height);
 
-		y = (int)(Screen.height - (++count) * (initialSpace+height));
+		y = Screen.height - (++count) * (initialSpace+height);
 		x = Screen.width/2 - 4 * height;
 		r = new Rect (x, y, 8* height, height);
 		simulationPhysicsBtn.pixelInset = r;
 		arcadePhysicsBtn.pixelInset = r;
 
-		y = (int)(Screen.height - (++count) * (initialSpace+height));
+		y = Screen.height - (++count) * (initialSpace+height);
 		deleteProgressionBtn.pixelInset = new Rect (x, y, 8 * height, height);
 
 		// Time Attack Btn
@@ -329,14 +327,14 @@ public class menuGUI : MonoBehaviour {
 					}else if (backBtn.HitTest(touch.position)) {
 						PlayerPrefs.SetFloat("TiltSensitivity",tiltSensitivity);
 						HideSettingsMenu ();
-								DislayStartMenu ();
+								DisplayStartMenu ();
 						
 					}
 				} else if (menuMode == MenuMode.QuitMenu) {
 					if (noBtn.HitTest(touch.position)) {
 						noBtn.color = new Color(noBtn.color.r,noBtn.color.g,noBtn.color.b,255);
 						HideConfirmationMenu ();
-						DislayStartMenu ();
+						DisplayStartMenu ();
 					} else if(yesBtn.HitTest(touch.position)) {
 						yesBtn.color = new Color(yesBtn.color.r,yesBtn.color.g,yesBtn.color.b,255);
 						HideConfirmationMenu ();
@@ -462,7 +460,7 @@ public class menuGUI : MonoBehaviour {
 						DisplayTimeAttackPanel ();
 					} else if (backBtn.HitTest(touch.position)) {
 						HideGameModeSelectionMenu ();
-						DislayStartMenu ();
+						DisplayStartMenu ();
 					}
 				} else if (menuMode == MenuMode.TimeAttackSelectionPanel) {
 					if (leftArrow.HitTest(touch.position)) {
@@ -517,14 +515,14 @@ public class menuGUI : MonoBehaviour {
 						} else if (menuMode == MenuMode.SettingsMenu) {
 								PlayerPrefs.SetFloat ("TiltSensitivity", tiltSensitivity);
 								HideSettingsMenu ();
-								DislayStartMenu ();
+								DisplayStartMenu ();
 						} else if (menuMode == MenuMode.QuitMenu) {
 								HideConfirmationMenu ();
-								DislayStartMenu ();
+								DisplayStartMenu ();
 						} else if (menuMode == MenuMode.LevelTypeSelectionMenu) {
 								HideChaptersMenu ();
 								HideLevelsMenusGeneralItems ();
-								DislayStartMenu ();
+								DisplayStartMenu ();
 								menuMode = MenuMode.StartMenu;
 						} else if (menuMode == MenuMode.LevelSelection) {
 								HideLevelBtns ();
@@ -532,7 +530,7 @@ public class menuGUI : MonoBehaviour {
 								menuMode = MenuMode.LevelTypeSelectionMenu;
 						} else if (menuMode == MenuMode.GameModeSelectionMenu) {
 								HideGameModeSelectionMenu ();
-								DislayStartMenu ();
+								DisplayStartMenu ();
 						} else if (menuMode == MenuMode.TimeAttackSelectionPanel) {
 								HideTimeAttackPanel ();
 								DisplayGameModeSelectionMenu ();
@@ -668,7 +666,6 @@ public class menuGUI : MonoBehaviour {
 		foreach (GUITexture cb in levels) {
 			cb.enabled=false;
 		}
-		backBtn.enabled = false;
 	}
 	
 	void DisplayChaptersMenu() {
@@ -801,7 +798,7 @@ public class menuGUI : MonoBehaviour {
 		sensitivityTxt.enabled = false;
 	}
 
-	void DislayStartMenu() {
+	void DisplayStartMenu() {
 
 		startBtn.enabled = true;
 		settingsBtn.enabled = true;

@@ -98,7 +98,7 @@ public class bikeController : MonoBehaviour
 	private bikeState startBikeState ;
 	
 	private Vector3 respawnPosition ;
-	private float penalatyStartTime ;
+	private float penaltyStartTime ;
 	private float penaltyTime = 3f;
 	
 	private bool isInTrainingMode ;
@@ -223,8 +223,8 @@ public class bikeController : MonoBehaviour
         joy_guiBoundaryMax = (int)(joy_defaultRect.x + 0.7*arrowSize);
         joy_guiCenter = joy_defaultRect.x + joy_guiTouchOffset.x;
 		
-		pauseTexture.pixelInset = (new Rect(10,Screen.height-(int)(arrowSize/2)-10,(int)(arrowSize/2),(int)(arrowSize/2))) ;
-		backToPreviousCheckPointTxt.pixelInset = (new Rect(10+(int)(arrowSize/2)+40,Screen.height-(int)(arrowSize/2)-10,(int)(arrowSize/2),(int)(arrowSize/2))) ;
+		pauseTexture.pixelInset = new Rect(10,Screen.height-arrowSize/2-10,arrowSize/2,arrowSize/2) ;
+		backToPreviousCheckPointTxt.pixelInset = new Rect(10+arrowSize/2+40,Screen.height-arrowSize/2-10,arrowSize/2,arrowSize/2) ;
 		
 		balanceLeftTexture.pixelInset = new Rect(10,10,arrowSize,arrowSize) ;
 		balanceRightTexture.pixelInset = new Rect(35+arrowSize,10,arrowSize,arrowSize) ;
@@ -256,7 +256,7 @@ public class bikeController : MonoBehaviour
 		
 		
 		//Time-Attack mode :
-		timer.pixelOffset = new Vector2((int)(Screen.width/2),Screen.height-10);
+		timer.pixelOffset = new Vector2(Screen.width/2,Screen.height-10);
 		
 		timerSystemStartTime = Time.time ;
 		string time = string.Format("{0:00}.{1:0}s", Mathf.Floor(timerStartTime), 0);
@@ -305,26 +305,26 @@ public class bikeController : MonoBehaviour
 		
 		
 		//Pause menu
-		int pauseMenuHeight = (int)(0.6f*Screen.width) ;
-		int pauseMenuWidth = (int)(0.63f*Screen.height) ;
-		int menuMarginBottom = (int)(Screen.height/2-pauseMenuWidth/2);
+		int pauseMenuWidth = (int)(0.6f*Screen.width) ;
+		int pauseMenuHeight = (int)(0.63f*Screen.height) ;
+		int menuMarginBottom = Screen.height/2-pauseMenuHeight/2;
 		
 		pauseMenuBackground.pixelInset = new Rect(0,0,Screen.width,Screen.height);
 		pauseMenuBackground.color = new Color(1f,1f,1f,0.097f) ;
 		
-		int buttonOffset = pauseMenuWidth/13;
-		pauseMenuWidth = 3*buttonOffset;
-		if(4*pauseMenuWidth < pauseMenuHeight){
-			pauseMenuHeight = 4*pauseMenuWidth;
+		int buttonOffset = pauseMenuHeight/13;
+		pauseMenuHeight = 3*buttonOffset;
+		if(4*pauseMenuHeight < pauseMenuWidth){
+			pauseMenuWidth = 4*pauseMenuHeight;
 		}
 		
-		int menuMarginLeft = (int)(Screen.width/2-pauseMenuHeight/2);
+		int menuMarginLeft = Screen.width/2-pauseMenuWidth/2;
 		
 		
-		resumeBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+buttonOffset,pauseMenuHeight,pauseMenuWidth) ;
-		restartBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+2*buttonOffset+pauseMenuWidth,pauseMenuHeight,pauseMenuWidth) ;
-		mainMenuBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+3*buttonOffset+2*pauseMenuWidth,pauseMenuHeight,pauseMenuWidth) ;
-		nextLevelBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+buttonOffset,pauseMenuHeight,pauseMenuWidth) ;
+		resumeBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+buttonOffset,pauseMenuWidth,pauseMenuHeight) ;
+		restartBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+2*buttonOffset+pauseMenuHeight,pauseMenuWidth,pauseMenuHeight) ;
+		mainMenuBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+3*buttonOffset+2*pauseMenuHeight,pauseMenuWidth,pauseMenuHeight) ;
+		nextLevelBtn.pixelInset = new Rect (menuMarginLeft,menuMarginBottom+buttonOffset,pauseMenuWidth,pauseMenuHeight) ;
 		
 		pauseMenuBackground.enabled = false;
 		resumeBtn.enabled = false;
@@ -332,7 +332,7 @@ public class bikeController : MonoBehaviour
 		mainMenuBtn.enabled = false;
 		nextLevelBtn.enabled = false;
 		
-		notificationArea.pixelOffset = new Vector2((int)(Screen.width/2),menuMarginBottom-10);
+		notificationArea.pixelOffset = new Vector2(Screen.width/2,menuMarginBottom-10);
 		notificationArea.text = string.Empty ;
 		notificationArea.enabled = false ;
 		
@@ -471,8 +471,7 @@ public class bikeController : MonoBehaviour
 							if(controlType == Controls.PROGRESSIVE && balanceTexture.HitTest(theTouch.position)){
 								isBalancing = true ;
 
-								Vector2 guiTouchPos = theTouch.position;
-                            	Vector2 guiJoyPos = new Vector2(guiTouchPos.x - joy_guiTouchOffset.x, theTouch.position.y - joy_guiTouchOffset.y);
+                            	Vector2 guiJoyPos = new Vector2(theTouch.position.x - joy_guiTouchOffset.x, theTouch.position.y - joy_guiTouchOffset.y);
 								
 								balanceTexture.pixelInset = new Rect(Mathf.Clamp(guiJoyPos.x, joy_guiBoundaryMin, joy_guiBoundaryMax),10,balanceTexture.pixelInset.width, balanceTexture.pixelInset.height) ;
                             	joy_CurrentPosition = Mathf.Clamp((balanceTexture.pixelInset.x + joy_guiTouchOffset.x - joy_guiCenter) / (balanceTexture.pixelInset.width*0.7f-4), -1, 1);
@@ -868,7 +867,7 @@ public class bikeController : MonoBehaviour
 		
 		if(gameState == GameState.FallingPause ){
 			if(isChrono){
-			float timerCurrentTime = Time.time-penalatyStartTime;
+			float timerCurrentTime = Time.time-penaltyStartTime;
 				
 			float t = penaltyTime - timerCurrentTime ;
 				
@@ -1175,7 +1174,7 @@ public class bikeController : MonoBehaviour
 		if(gameState != GameState.Over && gameState != GameState.Success){
 			
 			removeMotor() ;
-			penalatyStartTime = Time.time;
+			penaltyStartTime = Time.time;
 			lastGameState = gameState ; 
 			gameState = GameState.FallingPause;
 			pauseTexture.enabled = false ;
@@ -1196,7 +1195,7 @@ public class bikeController : MonoBehaviour
 		
 		if(gameState != GameState.Over && gameState != GameState.Success && gameState != GameState.FallingPause){
 			removeMotor() ;
-			penalatyStartTime = Time.time;
+			penaltyStartTime = Time.time;
 			lastGameState = gameState ; 
 			gameState = GameState.FallingPause;
 			pauseTexture.enabled = false ;
@@ -1423,7 +1422,7 @@ public class bikeController : MonoBehaviour
 	private void DisplayMedals(){
 		
 		int size = (int)(pauseTexture.pixelInset.width/2) ;
-		int y = (int)(Screen.height - 10 - size);
+		int y = Screen.height - 10 - size;
 		int x = (int)(Screen.width - 4.5f*size) ;
 		medalGold.pixelInset = new Rect(x,y,size,size);
 		medalsOk[0].pixelInset = new Rect(x,y,size/2,size/2);

@@ -2,13 +2,13 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// A level's jobs (L1-L19), played from the start through the menu.
+// A level's jobs, played from the start through the menu.
 public class LevelTests
 {
 	static GameObject Part(string path) => Bike().Find(path).gameObject;
 
 	[Fact]
-	public void L1_TheHudFollowsTheSettings()
+	public void TheHudFollowsTheSettings()
 	{
 		string screen = Start("tap startBtn", "tap careerTxt", "tap trainingBtn").Run("tap levels[0]");
 		Assert.Equal(new[] { "accelerationTexture", "brakeTexture", "balanceLeftTexture", "balanceRightTexture", "pauseTexture", "backToPreviousCheckPointTxt" }, Shown(screen));
@@ -29,7 +29,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L2_AccelerateBrakeAndRollFree()
+	public void AccelerateBrakeAndRollFree()
 	{
 		Game game = Level("Training0");
 		string screen = game.Run("ground on", "hold accelerationTexture 1");
@@ -48,7 +48,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L3_BalanceMovesThePilotAndTheCentreOfMass()
+	public void BalanceMovesThePilotAndTheCentreOfMass()
 	{
 		Game game = Level("Training0");
 		Assert.Contains("lean 0.5, centre of mass (0, -0.3, 0.1)", game.Run("wait 0.1"));
@@ -70,7 +70,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L4_TheClockStartsAtTheStartLine()
+	public void TheClockStartsAtTheStartLine()
 	{
 		Game game = Level("Competition0");
 		Assert.Contains("timer: 60.0s", game.Run("wait 1"));
@@ -79,7 +79,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L5_TheCareerCountdownEndsInTimeOut()
+	public void TheCareerCountdownEndsInTimeOut()
 	{
 		Game game = Level("Competition0");
 		string screen = game.Run("enter startLine", "wait 30.5");
@@ -94,7 +94,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L6_TimeAttackMedalsGoWithTime()
+	public void TimeAttackMedalsGoWithTime()
 	{
 		Game game = Level("TimeAttack0");
 		Assert.Contains("timer: 49.5s", game.Run("enter startLine", "wait 49.5"));
@@ -106,7 +106,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L7_ACheckpointFurtherOnIsTheRespawnPoint()
+	public void ACheckpointFurtherOnIsTheRespawnPoint()
 	{
 		Game game = Level("Training0");
 		Assert.Contains("at (0, 0.5, 38.6)", game.Run("enter checkpoint", "tap backToPreviousCheckPointTxt", "wait 1.3"));
@@ -116,7 +116,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L8_TheFinishSavesTheLevelAndTellsWhatIsUnlocked()
+	public void TheFinishSavesTheLevelAndTellsWhatIsUnlocked()
 	{
 		string screen = Level("Training0").Run("enter finishLine");
 		Assert.Contains("timer: Level completed!", screen);
@@ -143,7 +143,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L9_PauseStopsTheClock()
+	public void PauseStopsTheClock()
 	{
 		Game game = Level("Competition0");
 		string screen = game.Run("enter startLine", "wait 1", "tap pauseTexture", "wait 5");
@@ -156,7 +156,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L10_BackToTheCheckpointBringsANewBike()
+	public void BackToTheCheckpointBringsANewBike()
 	{
 		Game game = Level("Competition0");
 		Transform bike = Bike();
@@ -168,7 +168,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L11_ACrashSwapsThePilotForTheRagdollThenANewBikeComes()
+	public void ACrashSwapsThePilotForTheRagdollThenANewBikeComes()
 	{
 		Game game = Level("Training0");
 		game.Run("enter checkpoint");
@@ -196,7 +196,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L12_RestartPutsEverythingBack()
+	public void RestartPutsEverythingBack()
 	{
 		Game game = Level("TimeAttack0");
 		game.Run("enter startLine", "enter checkpoint", "wait 51");
@@ -213,7 +213,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L13_NextLevelLoadsTheNextNumber()
+	public void NextLevelLoadsTheNextNumber()
 	{
 		Assert.Contains("scene: level0Training1", Level("Training0").Run("enter finishLine", "tap nextLevelBtn"));
 		Assert.Contains("scene: level0Competition3", Level("Competition2").Run("enter startLine", "wait 61", "tap nextLevelBtn"));
@@ -223,7 +223,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L14_MainMenuShowsTheProgressMade()
+	public void MainMenuShowsTheProgressMade()
 	{
 		Game game = Level("Training1");
 		Assert.Equal(new[] { "startBtn", "settingsBtn", "quitBtn" }, Shown(game.Run("enter finishLine", "tap mainMenuBtn")));
@@ -231,7 +231,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L15_TheWheelsTellWhenTheyTouchTheGround()
+	public void TheWheelsTellWhenTheyTouchTheGround()
 	{
 		Game game = Level("Training0");
 		Quaternion still = Part("tb_BackWheel").transform.rotation;
@@ -242,7 +242,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L16_MovedObjectsGoBackOnRespawn()
+	public void MovedObjectsGoBackOnRespawn()
 	{
 		Game game = Level("Training0");
 		Transform crate = GameObject.Find("crate").transform;
@@ -256,14 +256,14 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L17_TheCentreOfMassComesFromItsMarker()
+	public void TheCentreOfMassComesFromItsMarker()
 	{
 		Level("Training0").Run("wait 0.1");
 		Assert.Equal(Part("tb_Frame/centerOfMass").transform.localPosition, Part("tb_Frame").rigidbody.centerOfMass);
 	}
 
 	[Fact]
-	public void L18_TheWaterMovesDiagonallyBackAndForth()
+	public void TheWaterMovesDiagonallyBackAndForth()
 	{
 		Game game = Level("Training0");
 		Transform water = GameObject.Find("water").transform;
@@ -280,7 +280,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L19_TheCameraFollowsTheBike()
+	public void TheCameraFollowsTheBike()
 	{
 		Game game = Level("Training0");
 		Transform camera = Camera.main.transform;

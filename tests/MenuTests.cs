@@ -3,13 +3,13 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The menu's jobs (M1-M13), played from the start.
+// The menu's jobs, played from the start.
 public class MenuTests
 {
 	static AudioSource Music() => GameObject.Find("menuGUI").GetComponents<AudioSource>()[0];
 
 	[Fact]
-	public void M1_StartsAtTheMainMenuWithTheMusicLooping()
+	public void StartsAtTheMainMenuWithTheMusicLooping()
 	{
 		string screen = Start().Screen();
 		Assert.Contains("scene: Menu", screen);
@@ -19,7 +19,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M2_MusicSwitchesOffAndOnAndIsSaved()
+	public void MusicSwitchesOffAndOnAndIsSaved()
 	{
 		Game game = Start("tap settingsBtn");
 		string screen = game.Run("tap musicTxt");
@@ -34,7 +34,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M3_EffectsSwitchOffTheClicksAndOn()
+	public void EffectsSwitchOffTheClicksAndOn()
 	{
 		Game game = Start("tap settingsBtn");
 		string screen = game.Run("tap effectsTxt");
@@ -48,7 +48,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M4_ControlsCycleArrowsTiltProgressive()
+	public void ControlsCycleArrowsTiltProgressive()
 	{
 		Game game = Start("tap settingsBtn");
 		string screen = game.Run("tap controlsTxt");
@@ -64,7 +64,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M5_TheSliderSetsTheTiltSensitivityKeptOnLeavingSettings()
+	public void TheSliderSetsTheTiltSensitivityKeptOnLeavingSettings()
 	{
 		// The slider's row: x from 532 to 790, 217 to 252 above the bottom.
 		Game game = Start("tap settingsBtn", "tap controlsTxt", "touch 661 235");
@@ -76,7 +76,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M6_PhysicsTogglesArcadeAndSimulation()
+	public void PhysicsTogglesArcadeAndSimulation()
 	{
 		Game game = Start("tap settingsBtn");
 		string screen = game.Run("tap arcadePhysicsBtn");
@@ -88,7 +88,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M7_DeletingProgressionKeepsTheSettings()
+	public void DeletingProgressionKeepsTheSettings()
 	{
 		Game game = Start("tap settingsBtn", "tap musicTxt", "tap controlsTxt", "tap arcadePhysicsBtn", "touch 789 235");
 		PlayerPrefs.SetInt("level0Training0", 1);
@@ -105,7 +105,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M8_QuitOffersTheFullGame()
+	public void QuitOffersTheFullGame()
 	{
 		Game game = Start("tap quitBtn");
 		Assert.Equal(new[] { "startBtn", "settingsBtn", "quitBtn" }, Shown(game.Run("tap noBtn")));
@@ -123,7 +123,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M9_StartChoosesTheGameMode()
+	public void StartChoosesTheGameMode()
 	{
 		Game game = Start();
 		Assert.Equal(new[] { "backBtn", "careerTxt", "timeAttackTxt" }, Shown(game.Run("tap startBtn")));
@@ -131,7 +131,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M10_ChaptersGoRoundAndOnlyTheFirstIsInTheDemo()
+	public void ChaptersGoRoundAndOnlyTheFirstIsInTheDemo()
 	{
 		Game game = Start("tap startBtn");
 		string screen = game.Run("tap careerTxt");
@@ -152,7 +152,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M11_LevelsShowWhatIsDoneAndLoad()
+	public void LevelsShowWhatIsDoneAndLoad()
 	{
 		Game game = Start("tap startBtn", "tap careerTxt");
 		Assert.Equal(0, PlayerPrefs.GetInt("GameMode", 5));
@@ -165,7 +165,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M12_TimeAttackOpensWithSixCompetitionsAndShowsTheMedals()
+	public void TimeAttackOpensWithSixCompetitionsAndShowsTheMedals()
 	{
 		Game game = Start("tap startBtn");
 		Assert.Contains("timeAttackLocked", Shown(game.Run("tap timeAttackTxt")));
@@ -184,7 +184,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M13_BackGoesToTheMenuBefore()
+	public void BackGoesToTheMenuBefore()
 	{
 		string[] main = { "startBtn", "settingsBtn", "quitBtn" }, modes = { "backBtn", "careerTxt", "timeAttackTxt" };
 		Game game = Start();

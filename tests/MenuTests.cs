@@ -178,6 +178,7 @@ public class MenuTests
 		PlayerPrefs.SetInt("level0Competition2Medal", 3);
 		string[] shown = Shown(game.Run("tap backBtn", "tap timeAttackTxt"));
 		Assert.Contains("levels[7]", shown);
+		Assert.InRange(GameObject.Find("levels[7]").guiTexture.color.a, 0f, 1f);
 		Assert.Equal(new[] { "goldMedals[0]", "silverMedals[1]", "bronzeMedals[2]" }, shown[^3..]);
 		Assert.Contains("timeAttackLocked", Shown(game.Run("tap rightArrow")));
 		Assert.Contains("scene: level0Competition3", game.Run("tap leftArrow", "tap levels[3]"));

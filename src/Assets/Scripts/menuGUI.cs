@@ -232,19 +232,19 @@ public class menuGUI : MonoBehaviour {
 				// GENERAL
 				if (menuMode == MenuMode.StartMenu) {
 					if (quitBtn.HitTest(touch.position) ){
-						quitBtn.color = new Color(quitBtn.color.r,quitBtn.color.g,quitBtn.color.b,255);
+						quitBtn.color = new Color(quitBtn.color.r,quitBtn.color.g,quitBtn.color.b,1f);
 						HideStartMenu ();
 						DisplayConfirmationMenu ();
 						menuMode = MenuMode.QuitMenu;
 					} 
 					else if (startBtn.HitTest(touch.position)) {
-										startBtn.color = new Color(startBtn.color.r,startBtn.color.g,startBtn.color.b,255);
+										startBtn.color = new Color(startBtn.color.r,startBtn.color.g,startBtn.color.b,1f);
 										menuMode = MenuMode.GameModeSelectionMenu;
 										DisplayGameModeSelectionMenu ();
 										HideStartMenu ();
 								}
 						else if (settingsBtn.HitTest(touch.position)) {
-							settingsBtn.color = new Color(settingsBtn.color.r,settingsBtn.color.g,settingsBtn.color.b,255);
+							settingsBtn.color = new Color(settingsBtn.color.r,settingsBtn.color.g,settingsBtn.color.b,1f);
 							DisplaySettingsMenu ();
 					}
 				} else if (menuMode == MenuMode.SettingsMenu) {
@@ -332,11 +332,11 @@ public class menuGUI : MonoBehaviour {
 					}
 				} else if (menuMode == MenuMode.QuitMenu) {
 					if (noBtn.HitTest(touch.position)) {
-						noBtn.color = new Color(noBtn.color.r,noBtn.color.g,noBtn.color.b,255);
+						noBtn.color = new Color(noBtn.color.r,noBtn.color.g,noBtn.color.b,1f);
 						HideConfirmationMenu ();
 						DisplayStartMenu ();
 					} else if(yesBtn.HitTest(touch.position)) {
-						yesBtn.color = new Color(yesBtn.color.r,yesBtn.color.g,yesBtn.color.b,255);
+						yesBtn.color = new Color(yesBtn.color.r,yesBtn.color.g,yesBtn.color.b,1f);
 						HideConfirmationMenu ();
 						DisplayLinkToFullGameMenu();
 						menuMode = MenuMode.GoingToFullGame;
@@ -595,7 +595,7 @@ public class menuGUI : MonoBehaviour {
 								for (int i=0; i<4; i++) {
 										index = i + 4 * j;
 										levels [index].pixelInset = new Rect (currentMargin, initialSpace, height, height);
-										levels [index].color = new Color(levels[index].color.r,levels[index].color.g,levels[index].color.b,190);
+										levels [index].color = new Color(levels[index].color.r,levels[index].color.g,levels[index].color.b,190/255f);
 										if (PlayerPrefs.GetInt ("level" + currentChapter + currentLevelsType + index, 0) == 1) {
 												okLevels [index].pixelInset = new Rect (currentMargin, initialSpace, height / 2, height / 2);
 												okLevels [index].enabled = true;
@@ -632,7 +632,7 @@ public class menuGUI : MonoBehaviour {
 				for (int i=0; i<4; i++) {
 					index = i + 4 * j;
 					levels [index].pixelInset = new Rect (currentMargin, initialSpace, height, height);
-					levels [index].color = new Color(levels[index].color.r,levels[index].color.g,levels[index].color.b,190);
+					levels [index].color = new Color(levels[index].color.r,levels[index].color.g,levels[index].color.b,190/255f);
 					int g=PlayerPrefs.GetInt ("level" + currentChapter + "Competition" + index+"Medal",0);
 					if (g == 1) {
 						goldMedals [index].pixelInset = new Rect (currentMargin, initialSpace, height / 4, height / 4);
@@ -774,9 +774,9 @@ public class menuGUI : MonoBehaviour {
 		noBtn.enabled = true;
 		areYouSureTxt.enabled = true;
 
-		yesBtn.color = new Color(yesBtn.color.r,yesBtn.color.g,yesBtn.color.b,100);
-		noBtn.color = new Color(noBtn.color.r,noBtn.color.g,noBtn.color.b,100);
-		areYouSureTxt.color = new Color(areYouSureTxt.color.r,areYouSureTxt.color.g,areYouSureTxt.color.b,100);
+		yesBtn.color = new Color(yesBtn.color.r,yesBtn.color.g,yesBtn.color.b,100/255f);
+		noBtn.color = new Color(noBtn.color.r,noBtn.color.g,noBtn.color.b,100/255f);
+		areYouSureTxt.color = new Color(areYouSureTxt.color.r,areYouSureTxt.color.g,areYouSureTxt.color.b,100/255f);
 	}
 	
 	void HideSettingsMenu() {
@@ -804,9 +804,9 @@ public class menuGUI : MonoBehaviour {
 		settingsBtn.enabled = true;
 		quitBtn.enabled = true;
 
-		startBtn.color = new Color(startBtn.color.r,startBtn.color.g,startBtn.color.b,100);
-		settingsBtn.color =	new Color(settingsBtn.color.r,settingsBtn.color.g,settingsBtn.color.b,100);
-		quitBtn.color = new Color(quitBtn.color.r,quitBtn.color.g,quitBtn.color.b,100);
+		startBtn.color = new Color(startBtn.color.r,startBtn.color.g,startBtn.color.b,100/255f);
+		settingsBtn.color =	new Color(settingsBtn.color.r,settingsBtn.color.g,settingsBtn.color.b,100/255f);
+		quitBtn.color = new Color(quitBtn.color.r,quitBtn.color.g,quitBtn.color.b,100/255f);
 
 		menuMode = MenuMode.StartMenu;
 	}

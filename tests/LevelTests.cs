@@ -103,6 +103,7 @@ public class LevelTests
 		Assert.Equal(new[] { "medalSilver", "medalBronze" }, Shown(screen)[^2..]);
 		Assert.Equal(new[] { "medalBronze" }, Shown(game.Run("wait 5"))[^1..]);
 		Assert.DoesNotContain("medal", string.Join(" ", Shown(game.Run("wait 5"))));
+		Assert.Contains("timer: What are you doing??", game.Run("wait 540"));
 	}
 
 	[Fact]

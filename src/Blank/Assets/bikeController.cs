@@ -751,7 +751,7 @@ public class bikeController : MonoBehaviour
 				
 				if(gameMode == GameMode.TimeAttack ){
 					float t = timerCurrentTime ;
-					if(t>60f){
+					if(t>60f && t<=600f){
 						int minutes = (int)Mathf.Floor(t/60f) ;
 						time = string.Format("{0:0}'{1:00}.{2:0}s", minutes, Mathf.Floor(t-60*minutes), Mathf.Floor(t*10 % 10));
 					}else{
